@@ -30,11 +30,11 @@ namespace BRATAFEN.BL.Common.Extensions
                 // When all weights sum to zero, each item counts as 1, making this a plain sum.
                 var weight = totalWeight == 0 ? 1 : getWeight.Invoke(oee);
                 var kpi = getKpi.Invoke(oee);
-                // A null KPI is skipped by Sum, and Sum returns null only when every KPI is null.
+                // A null KPI is skipped by Sum, which gives 0, not null, when every KPI is null.
                 return kpi == null ? null : weight * kpi;
             });
 
-            if (weighted == null)
+            if (values.All(oee => getKpi.Invoke(oee) == null))
             {
                 return null;
             }
