@@ -39,9 +39,9 @@ namespace BRATAFEN.BL.Common.Extensions
                 return null;
             }
 
-            // With totalWeight 0 the default is the unweighted sum itself. Example: KPIs 0.8 and
-            // 0.6 with weights 3 and 1 give (2.4 + 0.6) / 4 = 0.75.
-            return weighted.SafeDivisionWhenZero(totalWeight, weighted.Value);
+            // With totalWeight 0 the default divides the unweighted sum by the item count. Example:
+            // KPIs 0.8 and 0.6 with weights 3 and 1 give (2.4 + 0.6) / 4 = 0.75.
+            return weighted.SafeDivisionWhenZero(totalWeight, weighted.Value / values.Count);
         }
     }
 }

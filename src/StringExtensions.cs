@@ -105,10 +105,11 @@ namespace BRATAFEN.BL.Common.Extensions
         {
             var uri = new Uri(url);
             var lastSegment = uri.Segments.Last();
+            var path = uri.GetLeftPart(UriPartial.Path);
 
             // A trailing "/" segment means the address already names a directory and is returned
-            // whole.
-            return lastSegment == "/" ? uri.AbsoluteUri : uri.AbsoluteUri.Remove(uri.AbsoluteUri.Length - lastSegment.Length);
+            // whole, without query or fragment.
+            return lastSegment == "/" ? path : path.Remove(path.Length - lastSegment.Length);
         }
 
         public static string GetVirtualDir(this string url)
@@ -125,9 +126,9 @@ namespace BRATAFEN.BL.Common.Extensions
             if (string.IsNullOrWhiteSpace(url)) return false;
 
             Uri uri;
-            // Only plain http qualifies; https returns false here and in the checks below.
+            // Only http and https qualify.
             if (!Uri.TryCreate(url, UriKind.Absolute, out uri)
-                || uri.Scheme != Uri.UriSchemeHttp)
+                || (uri.Scheme != Uri.UriSchemeHttp && uri.Scheme != Uri.UriSchemeHttps))
                 return false;
 
             return true;

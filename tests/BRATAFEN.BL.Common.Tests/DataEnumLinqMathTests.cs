@@ -113,7 +113,7 @@ namespace BRATAFEN.BL.Common.Extensions.Tests
             Assert.Equal(-1, 5d.SafeDivisionWhenZero(0, -1));
             Assert.Equal(7, ((double?)6).SafeDivisionWhenZero(0, 7));
             Assert.Equal(7, ((double?)null).SafeDivisionWhenZero(2, 7));
-            Assert.Equal(0.75, zeroWeights.AverageKpiWeightedBy(i => i.Kpi, i => i.Weight));
+            Assert.Equal(0.375, zeroWeights.AverageKpiWeightedBy(i => i.Kpi, i => i.Weight));
             Assert.Equal(0.4, someNull.AverageKpiWeightedBy(i => i.Kpi, i => i.Weight));
             Assert.Null(allNull.AverageKpiWeightedBy(i => i.Kpi, i => i.Weight));
             Assert.Null(new List<(double? Kpi, double Weight)>().AverageKpiWeightedBy(i => i.Kpi, i => i.Weight));

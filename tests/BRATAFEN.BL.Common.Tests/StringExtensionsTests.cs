@@ -60,10 +60,12 @@ namespace BRATAFEN.BL.Common.Extensions.Tests
         }
 
         [Fact]
-        public void IsLoopbackAndIsLocalhostRefuseHttps()
+        public void IsLoopbackAndIsLocalhostTakeHttpsButNoOtherScheme()
         {
-            Assert.False("https://localhost/".IsLoopback());
-            Assert.False("https://localhost/".IsLocalhost());
+            Assert.True("https://localhost/".IsLoopback());
+            Assert.True("https://127.0.0.1:8443/a".IsLocalhost());
+            Assert.False("ftp://localhost/".IsLoopback());
+            Assert.False("ftp://localhost/".IsLocalhost());
         }
 
         [Fact]
@@ -71,6 +73,8 @@ namespace BRATAFEN.BL.Common.Extensions.Tests
         {
             Assert.Equal("http://host/app/sub/", "http://host/app/sub/page".GetParentUriString());
             Assert.Equal("http://host/", "http://host/".GetParentUriString());
+            Assert.Equal("http://host/app/", "http://host/app/page?q=1#top".GetParentUriString());
+            Assert.Equal("http://host/", "http://host/?q=1".GetParentUriString());
             Assert.Equal("app/sub", "http://host/app/sub/page".GetVirtualDir());
             Assert.Equal("", "http://host/page".GetVirtualDir());
             Assert.Throws<InvalidOperationException>(() => "http://host/".GetVirtualDir());
