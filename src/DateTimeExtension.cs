@@ -55,10 +55,10 @@ namespace BRATAFEN.BL.Common.Extensions
 
         public static LocalDateTime GetNextFutureWeekday(this LocalDateTime start, LocalDateTime now, IsoDayOfWeek day)
         {
-            var temp = start.GetNextWeekday(day);
+            var candidate = start.GetNextWeekday(day);
             // Adds one week when the candidate lies before now, e.g. a Monday 08:00 candidate with
             // now at Monday 09:00 moves to the following Monday.
-            return temp < now ? temp.PlusWeeks(1) : temp;
+            return candidate < now ? candidate.PlusWeeks(1) : candidate;
         }
 
         public static LocalDateTime GetNextWorkday(this LocalDateTime dt)

@@ -25,16 +25,16 @@ namespace BRATAFEN.BL.Common.Extensions
             if (values == null || values.Count == 0) return null;
 
             var totalWeight = values.Sum(getWeight);
-            var weighted = values.Sum(oee =>
+            var weighted = values.Sum(item =>
             {
                 // When all weights sum to zero, each item counts as 1, making this a plain sum.
-                var weight = totalWeight == 0 ? 1 : getWeight.Invoke(oee);
-                var kpi = getKpi.Invoke(oee);
+                var weight = totalWeight == 0 ? 1 : getWeight.Invoke(item);
+                var kpi = getKpi.Invoke(item);
                 // A null KPI is skipped by Sum, which gives 0, not null, when every KPI is null.
                 return kpi == null ? null : weight * kpi;
             });
 
-            if (values.All(oee => getKpi.Invoke(oee) == null))
+            if (values.All(item => getKpi.Invoke(item) == null))
             {
                 return null;
             }

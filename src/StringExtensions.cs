@@ -141,10 +141,10 @@ namespace BRATAFEN.BL.Common.Extensions
             var uri = new Uri(url);
 
             // tests to see if the host name or Url is a loopback address
-            string Host = uri.Host.ToLower();
+            string host = uri.Host.ToLower();
             IPAddress address;
 
-            if (Host == "localhost" || IPAddress.TryParse(Host, out address) && IPAddress.IsLoopback(address))
+            if (host == "localhost" || IPAddress.TryParse(host, out address) && IPAddress.IsLoopback(address))
                 return true;
 
             return false;
