@@ -100,7 +100,7 @@ namespace BRATAFEN.BL.Common.Extensions
             // Jan 31 plus one month is Feb 28 or 29 before any days are added.
             period = period.Normalize();
             var result = dt.LocalDateTime;
-            result = result.PlusYears(period.Normalize().Years);
+            result = result.PlusYears(period.Years);
             result = result.PlusMonths(period.Months);
             result = result.PlusDays(period.Days);
             result = result.PlusHours(period.Hours);
@@ -110,7 +110,7 @@ namespace BRATAFEN.BL.Common.Extensions
             return result.InZoneLeniently(dt.Zone);
         }
 
-        // Methods of getting the time difference in decial point format
+        // Methods of getting the time difference in decimal point format
         public static double GetFullSecondsFrom(this ZonedDateTime endDate, ZonedDateTime startDate)
         {
             // Elapsed time between instants, so a DST change is counted: a local

@@ -18,10 +18,9 @@ namespace BRATAFEN.BL.Common.Extensions
         {
             var evalList = list.Select(c =>
             {
-                var asT = default(T);
                 // Case-sensitive, unlike ToEnum. Numeric strings parse even when no member has
                 // that value.
-                var wasParsed = Enum.TryParse(c, out asT);
+                var wasParsed = Enum.TryParse(c, out T asT);
                 return Tuple.Create(wasParsed, wasParsed ? asT : defaultValue);
             });
 

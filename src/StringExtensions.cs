@@ -60,9 +60,8 @@ namespace BRATAFEN.BL.Common.Extensions
 
         public static bool IsUri(this string source)
         {
-            Uri result = null;
             // Only absolute http and https addresses pass.
-            if (!Uri.TryCreate(source, UriKind.Absolute, out result) ||
+            if (!Uri.TryCreate(source, UriKind.Absolute, out Uri result) ||
                (result.Scheme != Uri.UriSchemeHttp && result.Scheme != Uri.UriSchemeHttps)) return false;
 
             return true;
